@@ -38,12 +38,14 @@ namespace Ha
         {
             base.Awake();
             SceneManager.sceneLoaded += ExecuteWhenLoaded;
+            EventMgr.Ins.On("GCEnd", GCEndHandle);
         }
 
         protected override void OnDestroy()
         {
             base.OnDestroy();
             SceneManager.sceneLoaded -= ExecuteWhenLoaded;
+            EventMgr.Ins.Off("GCEnd", GCEndHandle);
         }
 
         void ExecuteWhenLoaded(Scene scene, LoadSceneMode sceneModel)
@@ -51,6 +53,10 @@ namespace Ha
             currScene = scene;
             Log.Info("========== Change scene to " + currScene.name + " ==========");
             EventMgr.Ins.Send("ChangeScene", currScene);
+            if (isLoading && scene.name == ConstScene.Load.ToString())
+            {
+                GCMgr.Ins.GC();
+            }
         }
 
         /// <summary>
@@ -98,6 +104,14 @@ namespace Ha
             SingletonMono<UIMaskControl>.Ins.SetProgress(0);
             //加载一个场景
             SceneManager.LoadScene(ConstScene.Load.ToString());
+        }
+
+        void GCEndHandle(object[] args)
+        {
+            if (isLoading && currScene.name == ConstScene.Load.ToString())
+            {
+                LoadGCEnd();
+            }
         }
 
         //GC完毕之后

@@ -18,7 +18,7 @@ namespace Ha
 
         private static TTable LoadTable<TTable, TData>() where TTable : TableBase<string, TData>, new() where TData : DataBase<string>
         {
-            string tableName = typeof(TTable).Name.Substring(10).ToLower();
+            string tableName = typeof(TTable).Name.Replace("Table", "").ToLower();
             string tablePath = "Datas/" + tableName;
             Log.Info("加载" + tableName + "数据表！");
             TextAsset textAsset = Asset.Load<TextAsset>(tablePath);

@@ -1,0 +1,9 @@
+namespace Ha
+{
+    /// <summary>
+    /// 玩家存档数据
+    /// </summary>
+    public class GameData
+    {
+    }
+}

@@ -68,8 +68,8 @@ namespace Ha
                 return;
             }
 
-            Dict.Add(data.id, data);
             List.Add(data);
+            Dict.Add(data.id, data);
         }
 
         /// <summary>

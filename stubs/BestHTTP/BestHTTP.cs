@@ -9,7 +9,6 @@ namespace BestHTTP
 
     public class HTTPResponse
     {
-        public int StatusCode { get; internal set; }
         public string DataAsText { get; internal set; }
     }
 
@@ -37,7 +36,7 @@ namespace BestHTTP
         private async Task<HTTPResponse> Receive()
         {
             var response = await client.SendAsync(this.message).ConfigureAwait(false);
-            return new HTTPResponse { StatusCode = (int)response.StatusCode, DataAsText = await response.Content.ReadAsStringAsync().ConfigureAwait(false) };
+            return new HTTPResponse { DataAsText = await response.Content.ReadAsStringAsync().ConfigureAwait(false) };
         }
     }
 }

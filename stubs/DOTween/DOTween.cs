@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace DG.Tweening
 {
-    public enum Ease { Unset, Linear, OutQuad, OutCubic }
+    public enum Ease { OutQuad, OutCubic }
 
     public class Tween
     {
@@ -15,8 +15,7 @@ namespace DG.Tweening
         internal float duration, elapsed;
         internal Action<float> apply;
 
-        internal float Eased(float t) =>
-            this.ease == Ease.Linear ? t : this.ease == Ease.OutCubic ? 1 - (1 - t) * (1 - t) * (1 - t) : 1 - (1 - t) * (1 - t);
+        internal float Eased(float t) => this.ease == Ease.OutCubic ? 1 - (1 - t) * (1 - t) * (1 - t) : 1 - (1 - t) * (1 - t);
     }
 
     public static class DOTween

@@ -14,8 +14,6 @@ namespace UnityEngine
             {
                 lock (posted) posted.Enqueue((d, state));
             }
-
-            public override void Send(SendOrPostCallback d, object state) => d(state);
         }
 
         private static readonly Queue<(SendOrPostCallback, object)> posted = new Queue<(SendOrPostCallback, object)>();

@@ -111,8 +111,10 @@ public class ManagerTests : EngineTest
         Assert.Same(existing, Singleton<WebMgr>.Ins);
 
         var first = UIMaskControl.Ins;
-        new GameObject("Second").AddComponent<UIMaskControl>();
+        var second = new GameObject("Second").AddComponent<UIMaskControl>();
         Assert.Same(first, UIMaskControl.Ins);
         Assert.True(this.Logged(LogType.Error, "UIMaskControl"));
+        UnityEngine.Object.Destroy(second.gameObject);
+        Assert.Same(first, UIMaskControl.Ins);
     }
 }

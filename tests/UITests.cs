@@ -54,6 +54,11 @@ public class UITests : EngineTest
         AssertMaskUnder(tip);
         Click(UIMask.Ins);
         Assert.False(tip.IsOpen);
+
+        Await(async () => await UIMgr.UIConfirm("sure?", null));
+        Await(async () => await UIMgr.UITip("tip"));
+        Await(async () => await UIMgr.UIConfirm("sure?", null));
+        AssertMaskUnder(confirm);
     }
 
     [Fact]

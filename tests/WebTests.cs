@@ -84,10 +84,10 @@ public class WebTests : EngineTest, IDisposable
     [Fact]
     public void PutGoesThroughBestHttp()
     {
-        var response = Await(() => WebMgr.Ins.Put(this.url, null, this.token));
+        var response = Await(() => WebMgr.Ins.Put(this.url, null, this.token, new UploadHandlerRaw(Encoding.UTF8.GetBytes("hello"))));
 
         var sent = this.requests.ToArray()[0];
-        Assert.Equal(("PUT", "t1"), (sent.method, sent.token));
+        Assert.Equal(("PUT", "t1", "hello"), (sent.method, sent.token, sent.body));
         Assert.Equal(Reply, response.DataAsText);
     }
 
@@ -104,11 +104,12 @@ public class WebTests : EngineTest, IDisposable
     }
 
     [Fact]
-    public void UnreachableServerGivesAnErrorResult()
+    public void UnreachableServerOrHttpErrorGivesAnErrorResult()
     {
         var result = Await(() => WebMgr.Ins.Get($"http://127.0.0.1:{FreePort()}/"));
 
         Assert.True(result.error);
         Assert.True(this.Logged(LogType.Error, "Error [http://127.0.0.1"));
+        Assert.True(Await(() => WebMgr.Ins.Get(this.url + "missing")).error);
     }
 }

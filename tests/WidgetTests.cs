@@ -44,6 +44,12 @@ public class WidgetTests : EngineTest
         Assert.Equal(0, anim.transform.localScale.x);
         Assert.False(anim.gameObject.activeSelf);
         Assert.Equal(new[] { false }, this.animEnds);
+
+        anim.CloseAnim();
+        Step(3);
+        anim.OpenAnim();
+        Step();
+        Assert.Equal(0, anim.transform.localScale.x);
     }
 
     [Fact]

@@ -18,6 +18,8 @@ namespace BestHTTP
         private readonly HttpRequestMessage message;
         private Task<HTTPResponse> sending;
 
+        public byte[] RawData { get; set; }
+
         public HTTPRequest(Uri uri, HTTPMethods method)
         {
             this.message = new HttpRequestMessage(new HttpMethod(method.ToString().ToUpperInvariant()), uri);
@@ -35,6 +37,7 @@ namespace BestHTTP
 
         private async Task<HTTPResponse> Receive()
         {
+            if (this.RawData != null) this.message.Content = new ByteArrayContent(this.RawData);
             var response = await client.SendAsync(this.message).ConfigureAwait(false);
             return new HTTPResponse { DataAsText = await response.Content.ReadAsStringAsync().ConfigureAwait(false) };
         }

@@ -87,7 +87,7 @@ namespace Ha
             UnityWebRequest www = UnityWebRequest.Get(url);
             SetHeader(www, header);
             await www.SendWebRequest();
-            bool error = www.isNetworkError;
+            bool error = www.isNetworkError || www.isHttpError;
             return new WebResult(log, error, www);
         }
 
@@ -110,7 +110,7 @@ namespace Ha
             www.uploadHandler = upload;
             SetHeader(www, header);
             await www.SendWebRequest();
-            bool error = www.isNetworkError;
+            bool error = www.isNetworkError || www.isHttpError;
             return new WebResult(log, error, www);
         }
 
@@ -124,6 +124,7 @@ namespace Ha
             SetArgs(ref url, args);
             HTTPRequest request = new HTTPRequest(new Uri(url), HTTPMethods.Put);
             SetHeaderPut(request, header);
+            request.RawData = upload?.data;
             request.Send();
             HTTPResponse response = await request.GetHTTPResponseAsync();
             Log.Info("Put response----->" + response.DataAsText);

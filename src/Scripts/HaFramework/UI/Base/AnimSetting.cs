@@ -93,6 +93,7 @@ namespace Ha
         {
             this.Show(true);
             DOTween.Kill(this.MyCanvasGroup);
+            DOTween.Kill(this.Trans2D);
             this.StopCoroutine(nameof(WaitForOpenAnim));
         }
 

@@ -72,12 +72,12 @@ namespace Ha
         {
             this.ResetUI();
 
+            this.transform.SetAsLastSibling();
             if (this.uiSetting.needMask)
             {
                 UIMask.Ins.SetMask(true, this);
             }
 
-            this.transform.SetAsLastSibling();
             this.OpenAnim();
         }
 

@@ -95,7 +95,7 @@ namespace Ha
         {
             base.OnDestroy();
             
-            if (ins == null)
+            if (ins != this)
             {
                 Log.Error("单例 [" + typeof(T).Name + "] 重复销毁", false);
                 return;

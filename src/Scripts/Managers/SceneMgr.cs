@@ -78,13 +78,13 @@ namespace Ha
             AsyncOperation async = SceneManager.LoadSceneAsync(sceneName);
             while (!async.isDone)
             {
-                SingletonMono<UIMaskControl>.Ins.SetProgress(async.progress);
+                UIMaskControl.Ins.SetProgress(async.progress);
                 await Task.Delay(1);
             }
 
-            SingletonMono<UIMaskControl>.Ins.SetProgress(async.progress);
+            UIMaskControl.Ins.SetProgress(async.progress);
             await UniTask.Delay(600); //进度条最后走0.6秒
-            SingletonMono<UIMaskControl>.Ins.Show(false);
+            UIMaskControl.Ins.Show(false);
             isLoading = false;
             nextScene = "";
         }
@@ -101,7 +101,7 @@ namespace Ha
 
             isLoading = true;
             nextScene = sceneName;
-            SingletonMono<UIMaskControl>.Ins.SetProgress(0);
+            UIMaskControl.Ins.SetProgress(0);
             //加载一个场景
             SceneManager.LoadScene(ConstScene.Load.ToString());
         }

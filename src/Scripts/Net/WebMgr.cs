@@ -58,16 +58,15 @@ namespace Ha
                 Log.Warn("GetTexture----->" + " [" + url + "]");
             }
 
-            UnityWebRequest _www = UnityWebRequestTexture.GetTexture(url);
-            await _www.SendWebRequest();
-            if (_www.isNetworkError || _www.isHttpError)
+            UnityWebRequest www = UnityWebRequestTexture.GetTexture(url);
+            await www.SendWebRequest();
+            if (www.isNetworkError || www.isHttpError)
             {
-                Log.Error("GetTexture [" + url + "] error = " + _www.error);
+                Log.Error("GetTexture [" + url + "] error = " + www.error);
                 return null;
             }
 
-            DownloadHandlerTexture result = _www.downloadHandler as DownloadHandlerTexture;
-            return result;
+            return www.downloadHandler as DownloadHandlerTexture;
         }
 
         /// <summary>

@@ -27,8 +27,7 @@ namespace Ha
         {
             stack = new Stack<PoolUnit>();
             this.name = name;
-            GameObject go = await AssetMgr.Ins.LoadAssetAsync<GameObject>(name);
-            prefab = go;
+            prefab = await AssetMgr.Ins.LoadAssetAsync<GameObject>(name);
             if (prefab == null)
             {
                 Log.Error("缓存[" + name + "]不存在！");

@@ -36,7 +36,7 @@ namespace Ha
                         else
                         {
                             // 在场景中未找到单例，创建一个新的在单例根目录下
-                            ins = Tool.NewObjectAddCom<T>($"{typeof(T).Name.ToString()}", Root.transform);
+                            ins = Tool.NewObjectAddCom<T>(typeof(T).Name, Root.transform);
                         }
                     }
 
